@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class KillByAnim : MonoBehaviour {
+
+	void kill() {
+		Destroy(gameObject);
+	}
+}
