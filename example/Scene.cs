@@ -117,6 +117,7 @@ namespace Example {
 			p.AddComponent<Rigidbody2D>().drag = 10;
 			Box(p, 0.5f, 0.5f);
 			Anim(p, false, Clip("PlayerWalk", 0.5f), Clip("PlayerShoot", 0.2f));
+			p.AddComponent<global::Player>();
 			GameObject blood = Prefab("Blood", "Blood");
 			Sprite(blood);
 			blood.AddComponent<KillMe>().delay = 10;

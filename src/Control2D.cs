@@ -453,6 +453,7 @@ public class Control2D : MonoBehaviour {
 			playerBody.Sleep();
 			final = freeze = true;
 			GetComponent<MainControl>().OpenDeathDialog();
+			GetComponent<MainControl>().CoroutineStarter("Death");
 		}
 	}
 	
