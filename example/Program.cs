@@ -1,5 +1,5 @@
 // The start: runs the game's scene as Unity would, playing a player's commands from standard input
-// (tap NAME, hold NAME SECONDS, tilt X Y SECONDS, wait SECONDS, show).
+// (tap NAME, hold NAME SECONDS, tilt X Y SECONDS, wait SECONDS, show), or builds the 3D maze's scene (3d SIZE).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,6 +11,10 @@ namespace Example {
 	public static class Program {
 
 		public static void Main (string[] args) {
+			if (args.Length == 2 && args[0] == "3d") {
+				Console.WriteLine(Maze3d(int.Parse(args[1])));
+				return;
+			}
 			Scene.Build();
 			Host.Frame();
 			string line;
@@ -18,6 +22,25 @@ namespace Example {
 				string said = Run(line);
 				if (said != "") Console.WriteLine(said);
 			}
+		}
+
+		// builds the 3D maze's scene and runs its first frame; says what stands under the maze parent
+		public static string Maze3d (int size) {
+			MazeGenerator3d2 gen = Scene.Build3d(size);
+			Host.Frame();
+			Dictionary<string, int> walls = new Dictionary<string, int>();
+			StringBuilder s = new StringBuilder("3D maze of size " + size + " under " + gen.mazeParent.name + ":");
+			foreach (Transform t in gen.mazeParent.GetComponentsInChildren<Transform>()) {
+				if (t.name.StartsWith("Wall")) {
+					int n;
+					walls.TryGetValue(t.name, out n);
+					walls[t.name] = n + 1;
+				} else if (t != gen.mazeParent) {
+					s.Append("\n  " + t.name + " scale " + t.localScale);
+				}
+			}
+			foreach (KeyValuePair<string, int> w in walls) s.Append("\n  " + w.Value + " " + w.Key);
+			return s.ToString();
 		}
 
 		static void Frames (float seconds) {

@@ -315,5 +315,23 @@ namespace Example {
 			ctrl.flyTextPrefab = fly.transform;
 			return cam;
 		}
+
+		// the 3D maze's own scene: the generator with its prefabs and the maze parent
+		public static MazeGenerator3d2 Build3d (int size) {
+			Host.Reset();
+			GameObject gen = Make("MazeGenerator", null, 0, 0);
+			MazeGenerator3d2 maze = gen.AddComponent<MazeGenerator3d2>();
+			maze.size = size;
+			maze.randomize = true;
+			maze.wallX = Prefab("WallX");
+			maze.wallY = Prefab("WallY");
+			maze.wallZ = Prefab("WallZ");
+			maze.startPrefab = Prefab("Start", "Untagged");
+			maze.endPrefab = Prefab("End", "Untagged");
+			maze.coreCube = Prefab("CoreCube", "Untagged").transform;
+			maze.glass = Prefab("Glass", "Untagged").transform;
+			maze.mazeParent = Make("Maze", null, 0, 0).transform;
+			return maze;
+		}
 	}
 }
