@@ -48,7 +48,15 @@ static class Game {
 			Run("wait 0.1");
 		}
 		Player.position = Ctrl.exitPos;
-		Run("wait 1");
+		Run("wait 1.5");
+	}
+
+	// keeps a zombie at a spot for longer than it takes to look around
+	public static void Hold (Transform zombie, Vector3 at) {
+		for (int i = 0; i < 40; i++) {
+			zombie.position = at;
+			Host.Frame();
+		}
 	}
 
 	public static string Text (string name) {

@@ -161,8 +161,8 @@ public class JobTests {
 	public void Zombies () {
 		Game.Start();
 		Game.Play("tap ButtonSet", "tap BtnZombieUp", "tap ButtonPlay");
-		GameObject.FindGameObjectWithTag("Enemy").transform.position = Game.Player.position + new Vector3(0.15f, 0, 0);
-		Game.Run("wait 2");
+		Game.Hold(GameObject.FindGameObjectWithTag("Enemy").transform, Game.Player.position + new Vector3(0.15f, 0, 0));
+		Game.Run("wait 1");
 		Assert.False(Game.Player.renderer.enabled);
 		Assert.Contains("BubleText: You are dead", Program.Show());
 		Assert.Contains("dialog: DeathDialog", Program.Show());

@@ -106,6 +106,8 @@ public class RuleTests {
 		Game.Finish();
 		Assert.Contains("GoldLevelText: 1.500$\nGoldTotalText: 1.236.067$", Program.Show());
 		Assert.Contains("stars: 1", Program.Show());
+		// a third of the items or less gives one star, two thirds or less two, more three
+		Game.Main.itemsOnLevel = 3;
 		for (int items = 1; items <= 3; items++) {
 			foreach (Animation star in new[] { Game.Main.star1, Game.Main.star2, Game.Main.star3 }) star.Play("Zero");
 			Game.Main.OpenFinalDialog(items);
@@ -125,12 +127,17 @@ public class RuleTests {
 
 	[Fact]
 	public void ZombieWandersSeesInLineAndMissesOutOfReach () {
+		// the key keeps the exit shut while the player stands there
 		Game.Start();
-		Game.Play("tap ButtonSet", "tap BtnZombieUp", "tap ButtonPlay");
+		Game.PlayWithKey("tap ButtonSet", "tap BtnZombieUp", "tap ButtonPlay");
 		Transform zombie = GameObject.FindGameObjectWithTag("Enemy").transform;
 		Vector3 from = zombie.position;
-		Game.Run("wait 3");
-		Assert.True(Vector2.Distance(from, zombie.position) > 0.5f);
+		float farthest = 0;
+		for (int i = 0; i < 150; i++) {
+			Host.Frame();
+			farthest = System.Math.Max(farthest, Vector2.Distance(from, zombie.position));
+		}
+		Assert.True(farthest > 0.8f);
 		// an attack that ends with the player gone out of reach does nothing
 		zombie.position = Game.Player.position + new Vector3(0.15f, 0, 0);
 		for (int i = 0; i < 100 && !zombie.animation.IsPlaying("ZombieAttack"); i++) Host.Frame();
@@ -139,10 +146,7 @@ public class RuleTests {
 		Assert.True(Game.Player.renderer.enabled);
 		// a zombie held a cell away in an open line until it looks sees him, comes and kills him
 		Vector2 exit = Game.Ctrl.exitPos;
-		for (int i = 0; i < 40; i++) {
-			zombie.position = exit + (Game.Open(exit, -Vector2.right) ? -Vector2.right : Vector2.up);
-			Host.Frame();
-		}
+		Game.Hold(zombie, exit + (Game.Open(exit, -Vector2.right) ? -Vector2.right : Vector2.up));
 		Game.Run("wait 2");
 		Assert.False(Game.Player.renderer.enabled);
 	}

@@ -75,7 +75,6 @@ namespace UnityEngine {
 			else queue.Add(name);
 		}
 		public bool IsPlaying (string name) { return current != null && current.name == name; }
-		public void Stop () { current = null; queue.Clear(); }
 		public void Stop (string name) { if (IsPlaying(name)) current = null; }
 
 		internal void Step () {
@@ -120,7 +119,7 @@ namespace UnityEngine {
 		public static float volume = 1;
 	}
 
-	public enum AudioReverbPreset { Off, Livingroom, StoneCorridor, Dizzy }
+	public enum AudioReverbPreset { Livingroom, StoneCorridor, Dizzy }
 
 	public sealed class AudioReverbZone : Behaviour {
 		public AudioReverbPreset reverbPreset;

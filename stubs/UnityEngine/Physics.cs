@@ -31,9 +31,9 @@ namespace UnityEngine {
 	}
 
 	public sealed class Rigidbody2D : Component {
-		public float mass = 1;
+		internal float mass = 1;
 		public float drag;
-		public Vector2 velocity;
+		internal Vector2 velocity;
 		public bool isKinematic;
 		internal Vector2 force;
 		internal float? turn;
@@ -92,6 +92,7 @@ namespace UnityEngine {
 		internal static void Step () {
 			float dt = Time.deltaTime;
 			HashSet<Tuple<Collider2D, Collider2D>> now = new HashSet<Tuple<Collider2D, Collider2D>>();
+			Collider2D[] all = Host.colliders.ToArray();
 			foreach (Rigidbody2D b in Host.bodies.ToArray()) {
 				if (!b.alive || !b.gameObject.running) continue;
 				if (b.turn.HasValue) b.transform.rotation = Quaternion.Euler(0, 0, b.turn.Value);
@@ -104,7 +105,7 @@ namespace UnityEngine {
 					b.velocity.y = Move(b, own, 1, b.velocity.y * dt) / dt;
 				}
 				foreach (Collider2D a in own)
-					foreach (Collider2D o in Host.colliders.ToArray())
+					foreach (Collider2D o in all)
 						if ((a.isTrigger || o.isTrigger) && o.live && Array.IndexOf(own, o) < 0 && Overlap(a, o, Vector2.zero)) {
 							Tuple<Collider2D, Collider2D> pair = Tuple.Create(a, o);
 							now.Add(pair);
