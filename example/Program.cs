@@ -19,8 +19,12 @@ namespace Example {
 			Host.Frame();
 			string line;
 			while (!Host.quitting && (line = Console.ReadLine()) != null) {
-				string said = Run(line);
-				if (said != "") Console.WriteLine(said);
+				try {
+					string said = Run(line);
+					if (said != "") Console.WriteLine(said);
+				} catch (FormatException) {
+					Console.WriteLine("not a number in: " + line);
+				}
 			}
 		}
 
