@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Example;
 using GooglePlayGames;
@@ -15,6 +16,22 @@ public class JobTests {
 		Assert.Contains("buttons: ButtonPlay, ButtonSet, ButtonSettings, ButtonTop, ButtonQuit", shown);
 		Assert.Contains("sounds: Music", shown);
 		Assert.Contains("SoundText: " + soundOn, shown);
+	}
+
+	[Fact]
+	public void OpenTheGameTwiceInALanguageNotBundled () {
+		CultureInfo lang = CultureInfo.CurrentUICulture;
+		CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
+		try {
+			Scene.Build();
+			Host.Frame();
+			Scene.Build();
+			Host.Frame();
+			Game.Run("tap ButtonPlay");
+			Assert.Contains("LoadingText: Loading...", Program.Show());
+		} finally {
+			CultureInfo.CurrentUICulture = lang;
+		}
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -38,7 +39,7 @@ public class RuleTests {
 	}
 
 	[Fact]
-	public void MazeReachesEveryCellWithItemsKeyAndZombiesInPlace () {
+	public async Task MazeReachesEveryCellWithItemsKeyAndZombiesInPlace () {
 		Game.Start();
 		Game.Run("tap ButtonSet", "tap BtnSizeUp", "tap BtnSizeUp");
 		Taps("BtnZombieUp", 5);
@@ -63,6 +64,11 @@ public class RuleTests {
 		GameObject[] zombies = GameObject.FindGameObjectsWithTag("Enemy");
 		Assert.Equal(5, zombies.Length);
 		foreach (GameObject z in zombies) Assert.True(Vector2.Distance(z.transform.position, start) > 5);
+		// a maze too small for a spot 5 from the entrance still places its zombie
+		Game.Start();
+		Task small = Task.Run(() => { Game.Main.mazeGenScript.GenerateMaze(4, 1, true); Game.Play(); });
+		Assert.Same(small, await Task.WhenAny(small, Task.Delay(5000)));
+		Assert.Single(GameObject.FindGameObjectsWithTag("Enemy"));
 	}
 
 	static int Pick (int item) {

@@ -31,6 +31,7 @@ public class Localizer : MonoBehaviour {
 					langText = defaultLang.text.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
 				}
 			}
+			dict.Clear();
 			foreach (string s in langText) {				
 				string[] splitted = s.Split(new string[] { "=" }, System.StringSplitOptions.RemoveEmptyEntries);
 				string ss = splitted[0];

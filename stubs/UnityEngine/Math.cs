@@ -124,6 +124,7 @@ namespace UnityEngine {
 	public static class Mathf {
 		public static int RoundToInt (float f) { return (int)Math.Round(f); }
 		public static float Clamp01 (float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
+		public static float Min (float a, float b) { return a < b ? a : b; }
 		public static float Repeat (float t, float length) { return t - (float)Math.Floor(t / length) * length; }
 		public static float LerpAngle (float a, float b, float t) {
 			float d = Repeat(b - a, 360);

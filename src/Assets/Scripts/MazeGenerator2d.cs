@@ -435,7 +435,8 @@ public class MazeGenerator2d : MonoBehaviour {
 		while (zombies > 0) {
 			Vector2 zombiePos = new Vector2(0.5f + Random.Range((int)startPos.x, (int)endPos.x), 0.5f + Random.Range((int)endPos.y, (int)startPos.y));
 			
-			if (Vector2.Distance(zombiePos, startPos) > 5f) {
+			// more than 5 from the entrance; a small maze's farthest spot lies a cell's diagonal short of the exit
+			if (Vector2.Distance(zombiePos, startPos) > Mathf.Min(5f, Vector2.Distance(startPos, endPos) - 1.5f)) {
 				Instantiate(zombie, zombiePos, Quaternion.identity);
 				zombies--;
 			}
