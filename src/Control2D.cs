@@ -217,18 +217,18 @@ public class Control2D : MonoBehaviour {
 			if(!running.isPlaying){
 				running.Play();
 			}
-			Collider2D b = hit.collider;
-			if (b.name == "ButtonDown") {
-				PlayBtAnim(b.animation);
+			Collider2D button = hit.collider;
+			if (button.name == "ButtonDown") {
+				PlayBtAnim(button.animation);
 				dir = -Vector2.up;
-			} else if (b.name == "ButtonUp") {
-				PlayBtAnim(b.animation);
+			} else if (button.name == "ButtonUp") {
+				PlayBtAnim(button.animation);
 				dir = Vector2.up;
-			} else if (b.name == "ButtonRight") {
-				PlayBtAnim(b.animation);
+			} else if (button.name == "ButtonRight") {
+				PlayBtAnim(button.animation);
 				dir = Vector2.right;
-			} else if (b.name == "ButtonLeft") {
-				PlayBtAnim(b.animation);
+			} else if (button.name == "ButtonLeft") {
+				PlayBtAnim(button.animation);
 				dir = -Vector2.right;
 			} 
 			CalcAngle ();

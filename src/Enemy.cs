@@ -68,49 +68,49 @@ public class Enemy : MonoBehaviour {
 			bool find = false;
 			Vector2 lastDir = moveDir;
 			Vector2 boxScale = Vector2.one*0.3f;
-			RaycastHit2D hit = Physics2D.BoxCast(pos, boxScale, 0, Vector2.right, 3, walls|pl);
-			RaycastHit2D hit1 = Physics2D.BoxCast(pos, boxScale, 0, -Vector2.right, 3, walls|pl);
-			RaycastHit2D hit2 = Physics2D.BoxCast(pos, boxScale, 0, Vector2.up, 3, walls|pl);
-			RaycastHit2D hit3 = Physics2D.BoxCast(pos, boxScale, 0, -Vector2.up, 3, walls|pl);
+			RaycastHit2D hitRight = Physics2D.BoxCast(pos, boxScale, 0, Vector2.right, 3, walls|pl);
+			RaycastHit2D hitLeft = Physics2D.BoxCast(pos, boxScale, 0, -Vector2.right, 3, walls|pl);
+			RaycastHit2D hitUp = Physics2D.BoxCast(pos, boxScale, 0, Vector2.up, 3, walls|pl);
+			RaycastHit2D hitDown = Physics2D.BoxCast(pos, boxScale, 0, -Vector2.up, 3, walls|pl);
 			
 			List<Vector2> posDirs = new List<Vector2> (new Vector2[4]{Vector2.right, -Vector2.right, Vector2.up, -Vector2.up});
 			
-			if (hit.collider != null && hit.collider.tag != "Player" && (hit.point-pos).magnitude < 0.7f) {
+			if (hitRight.collider != null && hitRight.collider.tag != "Player" && (hitRight.point-pos).magnitude < 0.7f) {
 				posDirs.Remove(Vector2.right);
-			} else if (hit.collider != null && hit.collider.tag == "Player") {
+			} else if (hitRight.collider != null && hitRight.collider.tag == "Player") {
 				find = true; moveDir = Vector2.right; 
 				if(player == null){ au.PlayOneShot(zombieAttack); }
-				player = hit.collider.transform; 
+				player = hitRight.collider.transform; 
 			}
-			if (hit1.collider != null && hit1.collider.tag != "Player" && (hit1.point-pos).magnitude < 0.7f) {
+			if (hitLeft.collider != null && hitLeft.collider.tag != "Player" && (hitLeft.point-pos).magnitude < 0.7f) {
 				posDirs.Remove(-Vector2.right);
-			} else if (hit1.collider != null && hit1.collider.tag == "Player") {
+			} else if (hitLeft.collider != null && hitLeft.collider.tag == "Player") {
 				find = true; moveDir = -Vector2.right; 
 				if(player == null){ au.PlayOneShot(zombieAttack); }
-				player = hit1.collider.transform; 
+				player = hitLeft.collider.transform; 
 			}
-			if (hit2.collider != null && hit2.collider.tag != "Player" && (hit2.point-pos).magnitude < 0.7f) {
+			if (hitUp.collider != null && hitUp.collider.tag != "Player" && (hitUp.point-pos).magnitude < 0.7f) {
 				posDirs.Remove(Vector2.up);
-			} else if (hit2.collider != null && hit2.collider.tag == "Player") {
+			} else if (hitUp.collider != null && hitUp.collider.tag == "Player") {
 				find = true; moveDir = Vector2.up; 
 				if(player == null){ au.PlayOneShot(zombieAttack); }
-				player = hit2.collider.transform; 
+				player = hitUp.collider.transform; 
 			}
-			if (hit3.collider != null && hit3.collider.tag != "Player" && (hit3.point-pos).magnitude < 0.7f) {
+			if (hitDown.collider != null && hitDown.collider.tag != "Player" && (hitDown.point-pos).magnitude < 0.7f) {
 				posDirs.Remove(-Vector2.up);
-			} else if (hit3.collider != null && hit3.collider.tag == "Player") {
+			} else if (hitDown.collider != null && hitDown.collider.tag == "Player") {
 				find = true; moveDir = -Vector2.up; 
 				if(player == null){ au.PlayOneShot(zombieAttack); }
-				player = hit3.collider.transform; 
+				player = hitDown.collider.transform; 
 			}
 			if (!find) {
 				player = null;
 				if(posDirs.Count > 1){
 					posDirs.Remove(-lastDir);
 				}
-				int rForInt = Random.Range(0, posDirs.Count);
+				int dirIndex = Random.Range(0, posDirs.Count);
 				if(posDirs.Count > 0){
-					moveDir = posDirs[rForInt];
+					moveDir = posDirs[dirIndex];
 				}              
 			}
 			
