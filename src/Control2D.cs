@@ -461,9 +461,7 @@ public class Control2D : MonoBehaviour {
 		doorOpen.Play ();
 		player.collider2D.enabled = false;
 		final = freeze = true;
-		int nextLevel = curLevel;
-		nextLevel++;
-		PlayerPrefs.SetInt ("ProgressLevel", nextLevel);
+		PlayerPrefs.SetInt ("ProgressLevel", curLevel + 1);
 		GetComponent<MainControl>().OpenFinalDialog(itemsCollected);
 	}
 }

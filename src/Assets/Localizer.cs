@@ -34,8 +34,7 @@ public class Localizer : MonoBehaviour {
 			dict.Clear();
 			foreach (string s in langText) {				
 				string[] splitted = s.Split(new string[] { "=" }, System.StringSplitOptions.RemoveEmptyEntries);
-				string ss = splitted[0];
-				if(ss.Remove(2) != "//")
+				if(splitted[0].Remove(2) != "//")
 					dict.Add(splitted[0].Trim(), splitted[1].Trim());
 			}
 			allTexts = FindObjectsOfType<TextMesh>();
@@ -66,8 +65,7 @@ public class Localizer : MonoBehaviour {
 		langText = languages[id].text.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
 		foreach (string s in langText) {
 			string[] splitted = s.Split(new string[] { "=" }, System.StringSplitOptions.RemoveEmptyEntries);
-			string ss = splitted[0];
-			if(ss.Remove(2) != "//")
+			if(splitted[0].Remove(2) != "//")
 				dict.Add(splitted[0].Trim(), splitted[1].Trim());
 		}
 		allTexts = FindObjectsOfType<TextMesh>();

@@ -184,9 +184,8 @@ public class MainControl : MonoBehaviour {
 							SettingsDialogUpdate();
 							break;
 						case "BtnLangUp":
-							int lang = Localizer.languages.Length;
 							int current = PlayerPrefs.GetInt("Language");
-							if(current != lang -1) {
+							if(current != Localizer.languages.Length - 1) {
 								current ++;
 							} else {
 								current = 0;
@@ -196,12 +195,11 @@ public class MainControl : MonoBehaviour {
 							SettingsDialogUpdate();
 							break;
 						case "BtnLangDwn":
-							int lang1 = Localizer.languages.Length;
 							int current1 = PlayerPrefs.GetInt("Language");
 							if(current1 != 0) {
 								current1 --;
 							} else {
-								current1 = lang1 - 1;
+								current1 = Localizer.languages.Length - 1;
 							}
 							PlayerPrefs.SetInt("Language", current1);
 							Localizer.Translate();
@@ -296,8 +294,7 @@ public class MainControl : MonoBehaviour {
 				scr.ShowHandmadeBuble();
 			}
 		} else if (actionName == "Death") {
-			Control2D scr = GetComponent<Control2D>();
-			scr.ShowDeathBuble();
+			GetComponent<Control2D>().ShowDeathBuble();
 		} else if (actionName == "OneStar") {
 			star1.Play();
 		} else if (actionName == "TwoStar") {
@@ -519,7 +516,7 @@ public class MainControl : MonoBehaviour {
 		
 		menu = true;
 		
-		float accuracy = (float)items / (float)itemsOnLevel;
+		float accuracy = (float)items / itemsOnLevel;
 		if(accuracy <= 0.34f) {
 			StartCoroutine(WaitAndRun("OneStar"));
 		} else if (accuracy > 0.34f && accuracy <= 0.67f) {

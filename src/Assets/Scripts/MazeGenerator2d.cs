@@ -91,7 +91,7 @@ public class MazeGenerator2d : MonoBehaviour {
 
 		startItemCount = 0;
 
-		itemCount = Mathf.RoundToInt( (float)mazeSize * 0.5f);
+		itemCount = Mathf.RoundToInt(mazeSize * 0.5f);
 		
 
 		wallsVert.Clear();
@@ -199,9 +199,7 @@ public class MazeGenerator2d : MonoBehaviour {
 		
 			visPoints.Add(curPoint);
 		} else if (crossPoints.Count > 0) {
-			int cr = 0;
-
-			cr = Random.Range(0, crossPoints.Count);
+			int cr = Random.Range(0, crossPoints.Count);
 
 			curPoint = crossPoints[cr];
 			crossPoints.RemoveAt(cr);
@@ -474,7 +472,7 @@ public class MazeGenerator2d : MonoBehaviour {
 	private IEnumerator WhaitAndContinue () {
 
 		yield return new WaitForEndOfFrame();
-		int progress = Mathf.RoundToInt((float)visPoints.Count / (float)(size * size) * 100);
+		int progress = Mathf.RoundToInt((float)visPoints.Count / (size * size) * 100);
 		loadingLine.localScale = new Vector3(progress * 0.01f, 1, 1);
 		int allPoints = size * size;
 		if (!endGeneration) {

@@ -148,9 +148,7 @@ public class MazeGenerator3d2 : MonoBehaviour {
 
 			visPoints.Add(curPoint);
 		} else if (crossPoints.Count > 0) {
-			int cr = 0;
-
-			cr = Random.Range(0, crossPoints.Count);
+			int cr = Random.Range(0, crossPoints.Count);
 
 			curPoint = crossPoints[cr];
 			crossPoints.RemoveAt(cr);
