@@ -133,7 +133,7 @@ public class MazeGenerator2d : MonoBehaviour {
 		curPoint = new Vector2 (Random.Range (0, size), Random.Range (0, size));
 
 		endLoop = true;
-		StartCoroutine ( WhaitAndContinue() );
+		StartCoroutine ( WaitAndContinue() );
 	}
 		
 	private void ContinueBuild () {
@@ -469,7 +469,7 @@ public class MazeGenerator2d : MonoBehaviour {
 	}
 
 
-	private IEnumerator WhaitAndContinue () {
+	private IEnumerator WaitAndContinue () {
 
 		yield return new WaitForEndOfFrame();
 		int progress = Mathf.RoundToInt((float)visPoints.Count / (size * size) * 100);
@@ -482,10 +482,10 @@ public class MazeGenerator2d : MonoBehaviour {
 			}
 
 			if (visPoints.Count < allPoints) {
-				StartCoroutine (WhaitAndContinue ());
+				StartCoroutine (WaitAndContinue ());
 			} else {
 				endGeneration = true;
-				StartCoroutine (WhaitAndContinue ());
+				StartCoroutine (WaitAndContinue ());
 			}
 
 		} else {
